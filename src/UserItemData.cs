@@ -1,0 +1,6 @@
+public class UserItemData
+{
+
+    public int id;
+    public int num;
+}
