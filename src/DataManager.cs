@@ -177,6 +177,13 @@ public class InAppMasterData
 public class ItemMaster : ScriptableObject {
 	public List<ItemMasterData> data = new List<ItemMasterData>();
 
+	public enum Type {
+		TICKET = ItemMasterData.TYPE_TICKET,
+		FUE = ItemMasterData.TYPE_FUE,
+		SAKE = ItemMasterData.TYPE_SAKE,
+		MANJYU = ItemMasterData.TYPE_MANJYU,
+	}
+
 	public static ItemMasterData GetItem(int id)
 	{
 		return DataManager.itemMaster.data.Find( c => c.id == id);

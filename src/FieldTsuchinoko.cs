@@ -515,7 +515,7 @@ public class FieldTsuchinoko : MonoBehaviour
 		spriteSet = ((GameObject)Instantiate(obj)).GetComponent<SpriteSet>();
 		spriteSet.gameObject.transform.parent = gameObject.transform;
 
-		if (master.type == (int)TsuchinokoType.RARE)
+		if (master.type == (int)TsuchinokoMaster.Type.RARE)
 		{
 			spriteSet.sprites = new Sprite[1];
 			spriteSet.sprites[0] = Resources.Load<Sprite>("Prefabs/Tsuchinoko/Sprites/tutinoko_" + info.id + "_01");
@@ -820,15 +820,15 @@ public class FieldTsuchinoko : MonoBehaviour
 	private int GetSe()
 	{
 		int type = master.type;
-		if (type == (int)TsuchinokoType.ULTRA)
+		if (type == (int)TsuchinokoMaster.Type.ULTRA)
 		{
 			return (int)SoundPlayer.SE.TSUCHINOKO_ULTRA;
 		}
-		else if (type == (int)TsuchinokoType.SUPER)
+		else if (type == (int)TsuchinokoMaster.Type.SUPER)
 		{
 			return (int)SoundPlayer.SE.TSUCHINOKO_SUPER;
 		}
-		else if (type == (int)TsuchinokoType.RARE)
+		else if (type == (int)TsuchinokoMaster.Type.RARE)
 		{
 			return (int)SoundPlayer.SE.TSUCHINOKO_RARE;
 		}
@@ -937,7 +937,7 @@ public class FieldTsuchinoko : MonoBehaviour
 	private void CheckSuperTsuchinoko()
 	{
 		// スーパーツチノコ以外スルー.
-		if (master.type != (int)TsuchinokoType.SUPER)
+		if (master.type != (int)TsuchinokoMaster.Type.SUPER)
 		{
 			return;
 		}
@@ -949,7 +949,7 @@ public class FieldTsuchinoko : MonoBehaviour
 	private void CheckUltraTsuchinoko()
 	{
 		// ウルトラツチノコ以外スルー.
-		if (master.type != (int)TsuchinokoType.ULTRA)
+		if (master.type != (int)TsuchinokoMaster.Type.ULTRA)
 		{
 			return;
 		}
@@ -974,4 +974,21 @@ public class FieldTsuchinoko : MonoBehaviour
 	{
 		return  (float)(c * Mathf.Sin(t * Mathf.PI / d) + b);
 	}
+}
+
+/// <summary>
+/// Creature ids that the catching rules name.
+/// </summary>
+public enum TsuchinokoID
+{
+	BASE_TSUCHINOKO = TsuchinokoMasterData.ID_PURUNOKO,
+	KING = TsuchinokoMasterData.ID_KING,
+}
+
+/// <summary>
+/// The tail sound set of a creature (master.se); NONE has none.
+/// </summary>
+public enum TsuchinokoSESetType
+{
+	NONE = 0,
 }

@@ -6,6 +6,23 @@ public class ProbabilityMaster : UnityEngine.ScriptableObject
     public List<ProbabilityMasterData> data = new List<ProbabilityMasterData>();
 
     /// <summary>
+    /// Indexes of the rate list that GameScene draws from.
+    /// </summary>
+    public enum Rate
+    {
+        COMMON,
+        COMMON1,
+        COMMON2,
+        MISS,
+        TICKET,
+        OMANJYU,
+        LOCAL,
+        SUPER,
+        ULTRA,
+        NUM,
+    }
+
+    /// <summary>
     /// Every flag must match the row exactly, so each color and flag combination needs its own row;
     /// otherwise null is returned.
     /// </summary>

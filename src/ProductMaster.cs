@@ -8,6 +8,16 @@ public class ProductMaster : UnityEngine.ScriptableObject
 {
 
     public List<ProductMasterData> data = new List<ProductMasterData> ();
+
+    /// <summary>
+    /// The exchange categories, as ShopManager lists them.
+    /// </summary>
+    public enum TYPE
+    {
+        TICKET = 1,
+        OTHER = 2,
+        SAKE = 3,
+    }
 }
 
 [System.Serializable]

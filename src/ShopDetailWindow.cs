@@ -37,7 +37,7 @@ public class ShopDetailWindow : MonoBehaviour
 		nameSprite.spriteName = "shop_s_itemname_ticket_01";
 		// Tickets use one fixed name sprite; every other item type gets its name sprite from the
 		// product type and image index.
-		if (itemMasterData.type != (int)ItemMaster.ITEM_TYPE.TICKET) {
+		if (itemMasterData.type != (int)ItemMaster.Type.TICKET) {
 			nameSprite.spriteName = GetImageSpriteName ("shop_s_itemname_");
 		}
 

@@ -38,6 +38,20 @@ public class SoundPlayer : MonoBehaviour
     public const int SE_TSUCHINOKO_STARTLE = 23;
     public const int SE_NEWS = 24;
 
+    public enum SE
+    {
+        CANCEL = SE_BUTTON,
+        TSUCHINOKO_UP = SE_TSUCHINOKO,
+        TSUCHINOKO_TAIL1 = SE_TSUCHINOKO_TAIL,
+        PLAYER_NET = SE_TSUCHINOKO_IN,
+        TSUCHINOKO_VOICE = SE_TSUCHINOKO_VOICE,
+        TSUCHINOKO_RARE = SE_TSUCHINOKO_GET,
+        TSUCHINOKO_SUPER = SE_TSUCHINOKO_GET2,
+        TSUCHINOKO_ULTRA = SE_TSUCHINOKO_GET3,
+        TSUCHINOKO_KING = SE_TSUCHINOKO_GET4,
+        OPEN_DIALOG = SE_PAPER,
+    }
+
     public AudioClip[] bgm = null;
     public AudioClip[] jingle = null;
     public AudioClip[] se = null;

@@ -9,7 +9,7 @@ public class TextMaster : UnityEngine.ScriptableObject
     /// <summary>
     /// Placeholders are $1, $2 and so on; with param {"Tokyo"}, "Go to $1" becomes "Go to Tokyo".
     /// </summary>
-    public static string GetText(string key, string[] param = null)
+    public static string GetText(string key, params string[] param)
     {
         // A missing key makes Find return null, and reading value then throws.
         string text = DataManager.textMaster.data.Find (c => c.key == key).value;

@@ -2,6 +2,21 @@ using System.Collections.Generic;
 
 public class TsuchinokoMaster : UnityEngine.ScriptableObject {
 
+    public enum Type
+    {
+        NORMAL = TsuchinokoMasterData.TYPE_NORMAL,
+        COLOR1 = TsuchinokoMasterData.TYPE_COLOR1,
+        COLOR2 = TsuchinokoMasterData.TYPE_COLOR2,
+        LOCAL = TsuchinokoMasterData.TYPE_LOCAL,
+        // The local creature is the rare one of its prefecture.
+        RARE = TsuchinokoMasterData.TYPE_LOCAL,
+        SUPER = TsuchinokoMasterData.TYPE_SUPER,
+        ULTRA = TsuchinokoMasterData.TYPE_ULTRA,
+        KING = TsuchinokoMasterData.TYPE_KING,
+        FEVER = TsuchinokoMasterData.TYPE_FEVER,
+        MISS = TsuchinokoMasterData.TYPE_MISS,
+    }
+
     public List<TsuchinokoMasterData> data = new List<TsuchinokoMasterData>();
 
     public static TsuchinokoMasterData GetTsuchinoko(int id)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using dbMaster;
 
 public class TutorialController : MonoBehaviour
 {
@@ -8,6 +7,34 @@ public class TutorialController : MonoBehaviour
 	public const int TUTORIAL_OMANJYU_NUM = 20;
 	public const int TUTORIAL_ITEM_ID = 2;
 	public const int TUTORIAL_TICKET_NUM = 3;
+
+	/// <summary>
+	/// Saved steps at which the field takes up the tutorial again.
+	/// </summary>
+	public enum STEP
+	{
+		TUTORIAL_TSUCHINOKO = TutorialMessageMasterData.STEP_GAME2,
+		ITEM_SAKE_RESELECT = TutorialMessageMasterData.STEP_SHOP2,
+		ITEM_RESELECT = TutorialMessageMasterData.STEP_ITEM3,
+		PICTURE_BOOK = TutorialMessageMasterData.STEP_ITEM4,
+		MAP_RETURN = TutorialMessageMasterData.STEP_PICTURE_BOOK3,
+		FINISH_TUTORIAL = TutorialMessageMasterData.STEP_MAP2,
+	}
+
+	/// <summary>
+	/// The field's tutorial windows, by their message step.
+	/// </summary>
+	public enum WINDOW
+	{
+		SAKE = TutorialMessageMasterData.STEP_GAME1,
+		SAKE_SELECTED = TutorialMessageMasterData.STEP_GAME2,
+		BACK_HOME = TutorialMessageMasterData.STEP_GAME3,
+		INCREASE = TutorialMessageMasterData.STEP_ITEM1,
+		ITEM = TutorialMessageMasterData.STEP_ITEM4,
+		DISCOVER = TutorialMessageMasterData.STEP_PICTURE_BOOK1,
+		BACK_HOME2 = TutorialMessageMasterData.STEP_MAP1,
+		CONGRATULATIONS = TutorialMessageMasterData.STEP_FINISH,
+	}
 	
 	private static TutorialController instance = null;
 	

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// SKELETON: to be made to work (settings issue)
+public class SettingEnquiry : MonoBehaviour {
+}
