@@ -47,13 +47,12 @@ namespace UnityEngine
 			Resources.ClearCache();
 		}
 
-		/// <summary>Loads a view from Resources as the scene.</summary>
-		public static GameObject LoadScene(string path)
+		/// <summary>Loads a view from Resources as the scene: its root's children become the scene's root objects.</summary>
+		public static void LoadScene(string path)
 		{
-			GameObject prefab = Resources.Load<GameObject>(path);
-			GameObject scene = (GameObject)Object.Instantiate(prefab);
-			scene.name = prefab.name;
-			return scene;
+			var scene = (GameObject)Object.Instantiate(Resources.Load<GameObject>(path));
+			foreach (Transform child in scene.transform) child.SetParent(null, false);
+			DestroyNow(scene);
 		}
 
 		/// <summary>Runs frames for the given game time.</summary>
@@ -107,6 +106,9 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The scene's root objects, for the host to show.</summary>
+		public static IEnumerable<GameObject> RootObjects() { return Roots(); }
+
 		internal static IEnumerable<GameObject> Roots() { return roots.Where(r => !r.isDestroyed).ToList(); }
 
 		private static IEnumerable<Behaviour> LiveBehaviours()
@@ -141,15 +143,16 @@ namespace UnityEngine
 				b.gameObject.awokenComponents.Add(b);
 				Call(b, "Awake");
 			}
-			if (b.enabled && b.gameObject.activeInHierarchy && !b.isDestroyed) Call(b, "OnEnable");
+			if (b.enabled && b.gameObject.activeInHierarchy && !b.isDestroyed && !b.isOn)
+			{
+				b.isOn = true;
+				Call(b, "OnEnable");
+			}
 		}
 
 		private static void Disable(GameObject go)
 		{
-			foreach (Behaviour b in go.GetComponentsInChildren<Behaviour>().ToList())
-			{
-				if (b.enabled && !b.isDestroyed) Call(b, "OnDisable");
-			}
+			foreach (Behaviour b in go.GetComponentsInChildren<Behaviour>(true).ToList()) TurnOff(b);
 		}
 
 		internal static void ActiveChanged(GameObject go, bool was)
@@ -179,7 +182,7 @@ namespace UnityEngine
 		{
 			if (!b.gameObject.activeInHierarchy) return;
 			if (b.enabled) AwakeAndEnable(b);
-			else Call(b, "OnDisable");
+			else TurnOff(b);
 		}
 
 		internal static void ScheduleDestroy(Object o)
@@ -193,11 +196,10 @@ namespace UnityEngine
 			var go = o as GameObject;
 			if (go != null)
 			{
-				bool active = go.activeInHierarchy;
 				foreach (Component c in go.GetComponentsInChildren<Component>(true).ToList())
 				{
 					var b = c as Behaviour;
-					if (b != null && active && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable");
+					if (b != null) TurnOff(b);
 					if (b != null && b.gameObject.awokenComponents.Contains(b)) Call(b, "OnDestroy");
 				}
 				foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
@@ -213,13 +215,21 @@ namespace UnityEngine
 			if (comp != null)
 			{
 				var b = comp as Behaviour;
-				if (b != null && b.isActiveAndEnabled) Call(b, "OnDisable");
+				if (b != null) TurnOff(b);
 				if (b != null) Call(b, "OnDestroy");
 				comp.isDestroyed = true;
 				comp.gameObject.components.Remove(comp);
 				return;
 			}
 			o.isDestroyed = true;
+		}
+
+		/// <summary>OnDisable, for a behaviour whose OnEnable has run.</summary>
+		private static void TurnOff(Behaviour b)
+		{
+			if (!b.isOn) return;
+			b.isOn = false;
+			Call(b, "OnDisable");
 		}
 
 		internal static void Call(Behaviour b, string method) { CallMessage(b, method, null, false); }

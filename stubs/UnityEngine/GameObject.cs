@@ -195,6 +195,7 @@ namespace UnityEngine
 	{
 		private bool enabledValue = true;
 		internal bool started;
+		internal bool isOn;
 
 		public bool enabled
 		{

@@ -116,7 +116,7 @@ namespace UnityEngine
 
 		private static object CopyValue(object value, Dictionary<Object, Object> map)
 		{
-			if (value == null || value is string || value.GetType().IsValueType) return value;
+			if (value == null || value is string || value is Delegate || value.GetType().IsValueType) return value;
 			var uo = value as Object;
 			if ((object)uo != null)
 			{

@@ -195,7 +195,7 @@ namespace UnityEngine
 		{
 			Type type;
 			if (types.TryGetValue(name, out type)) return type;
-			type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+			type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name) ?? a.GetType("UnityEngine." + name)).FirstOrDefault(t => t != null);
 			if (type == null) throw new Exception("no class " + name);
 			types[name] = type;
 			return type;

@@ -177,6 +177,8 @@ namespace UnityEngine
 		public T CallStatic<T>(string method, params object[] args) { this.Call(method, args); return default(T); }
 
 		public void Dispose() {}
+
+		public override string ToString() { return this.className; }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
