@@ -1,0 +1,40 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BookTests
+{
+	/// <summary>Boots to the title with a finished tutorial and the given catches (creature ids).</summary>
+	private static GameRun TitleWithCatches(params int[] ids)
+	{
+		var game = new GameRun();
+		game.ToTitle();
+		DataManager.userData.tutorialStep = TutorialController.STEP_FINISHED;
+		foreach (int id in ids) UserData.AddTsuchinokoCount(id);
+		return game;
+	}
+
+	[Fact]
+	public void OpeningThePictureBookMarksCatchesSeenAndShowsTheirDetail()
+	{
+		using (var game = TitleWithCatches(1, 1, 4))
+		{
+			Assert.True(UserData.ExistsNewTsuchinokoCaptureInfo());
+			SceneController.GetInstance().ChangeScene("PictureBookScene");
+			game.Run(0.5f);
+			Assert.False(UserData.ExistsNewTsuchinokoCaptureInfo());
+			Assert.All(SaveDataManager.LoadUser().tsuchinokoCountInfos, info => Assert.True(info.isPictureBook));
+
+			string grid = "UI Root/PictureBookScene/Grid/";
+			Assert.Equal("2", game.Get<UILabel>(grid + "01/Found/Count").text);
+			Assert.Equal("zukan_tutinoko_name_04", game.Get<UISprite>(grid + "04/Found/Name").spriteName);
+			Assert.True(game.IsActive(grid + "02/NotFound"));
+			Assert.False(game.IsActive(grid + "02/Found"));
+
+			game.Tap(grid + "04");
+			game.Run(1f);
+			Assert.Equal(TsuchinokoMaster.GetTsuchinoko(4).description, game.Get<UILabel>("UI Root/Dialog/DialogL/Contents/Detail/Description").text);
+		}
+	}
+}
