@@ -28,13 +28,11 @@ public class Pot : MonoBehaviour {
 		if (!b) {
 			endPosition.y = AWAY_Y;
 		}
-		startPosition = transform.localPosition;
+		startPosition = n > 0 ? transform.localPosition : endPosition;
+		transform.localPosition = startPosition;
 		moveTime = n / 1000f;
 		elapsedTime = 0f;
 		shakeTime = 0f;
-		if (n <= 0) {
-			transform.localPosition = endPosition;
-		}
 	}
 
 	public void startShake() {
@@ -43,14 +41,15 @@ public class Pot : MonoBehaviour {
 	}
 
 	void Update() {
-		Vector3 position = endPosition;
-		if (elapsedTime < moveTime) {
-			elapsedTime += Time.deltaTime;
-			position = Vector3.Lerp(startPosition, endPosition, Mathf.Clamp01(elapsedTime / moveTime));
+		// Left alone when neither moving nor shaking.
+		if (elapsedTime >= moveTime && shakeTime <= 0f) {
+			return;
 		}
+		elapsedTime += Time.deltaTime;
+		shakeTime -= Time.deltaTime;
+		Vector3 position = Vector3.Lerp(startPosition, endPosition, elapsedTime / moveTime);
 		if (shakeTime > 0f) {
-			shakeTime -= Time.deltaTime;
-			position.x = FieldTsuchinoko.shake(SHAKE_TIME - shakeTime, endPosition.x, SHAKE_WIDTH, SHAKE_TIME);
+			position.x = FieldTsuchinoko.shake(SHAKE_TIME - shakeTime, position.x, SHAKE_WIDTH, SHAKE_TIME);
 		}
 		transform.localPosition = position;
 	}
