@@ -10,10 +10,32 @@ public class GameTsuchinokoWindow : MonoBehaviour {
 	[SerializeField] private UISprite star;
 	[SerializeField] private UILabel count;
 
+	private TsuchinokoMasterData data;
+
 	public void Setup(TsuchinokoMasterData data) {
+		this.data = data;
 		image.sprite2D = GameUtil.LoadTsuchinoko(data.id);
 		nameSprite.spriteName = GameUtil.GetTsuchinokoNameSpriteName(data.id);
 		star.spriteName = GameUtil.GetTsuchinokoStarSpriteName(data.type);
 		count.text = UserData.GetTsuchinokoCount(data.id).ToString();
+		// The field turns its buttons off, this window's among them, just before it opens.
+		foreach (UIButton button in GetComponentsInChildren<UIButton>(true)) {
+			button.isEnabled = true;
+		}
+	}
+
+	public void OnTwitterClick() {
+		SoundPlayer.GetInstance().PlaySe(0, false);
+		SnsUtil.OpenTwitter(GameUtil.GetSnsMessage(data), image.sprite2D.texture, data.id);
+	}
+
+	public void OnLineClick() {
+		SoundPlayer.GetInstance().PlaySe(0, false);
+		SnsUtil.OpenLine(GameUtil.GetSnsMessage(data));
+	}
+
+	public void OnFacebookClick() {
+		SoundPlayer.GetInstance().PlaySe(0, false);
+		SnsUtil.OpenFacebook(GameUtil.GetSnsMessage(data));
 	}
 }

@@ -37,4 +37,26 @@ public class BookTests
 			Assert.Equal(TsuchinokoMaster.GetTsuchinoko(4).description, game.Get<UILabel>("UI Root/Dialog/DialogL/Contents/Detail/Description").text);
 		}
 	}
+
+	[Fact]
+	public void TwitterShareWritesTheCreaturePngToTheCacheAndSharesIt()
+	{
+		string dir = FieldTests.SaveFinishedPlayer(null, new TsuchinokoInfo(6, true, false, 1, false, false));
+		using (var game = new GameRun(dir))
+		{
+			game.ToTitle();
+			game.Tap();
+			game.RunUntil(() => game.IsActive("UI Root/GameScene/Field"), 5f, "field not shown");
+			UICamera.Tap(game.Find("UI Root/GameScene/Field").GetComponentInChildren<FieldTsuchinoko>().gameObject);
+			game.RunUntil(() => game.IsActive(WINDOW + "TwitterButton"), 5f, "capture window not shown");
+			game.Tap(WINDOW + "TwitterButton");
+
+			string png = Path.Combine(dir, "cache", "tsuchinoko_06.png");
+			Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(png).Take(4));
+			Assert.True(game.Logged("[Share] message: 東京都で「ミヤコツチノコ」をつかまえたよ！\nつちのこハンター"));
+			Assert.True(game.Logged("[Share] image: " + png + " (file exists)"));
+		}
+	}
+
+	private const string WINDOW = "UI Root/Dialog/DialogM/Contents/TsuchinokoWindow/";
 }
