@@ -933,7 +933,7 @@ public class MapScene : AdjustTimeScene {
             return;
         }
 
-        if (tc.GetStep() == 0)
+        if (tc.GetStep() == 0 || !tc.IsRunning())
         {
             return;
         }

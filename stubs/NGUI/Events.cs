@@ -1,6 +1,7 @@
 // Stand-in for NGUI's events, written from the game's calls: EventDelegate lists, UIButton (isEnabled,
-// onClick run by OnClick) and UICamera, which routes a player's tap or drag: press, release and click
-// on the object, or on UICamera.fallThrough when the tap hits nothing.
+// onClick run by OnClick), UIButtonMessage (a click sent on to a target with the clicked object) and
+// UICamera, which routes a player's tap or drag: press, release and click on the object, or on
+// UICamera.fallThrough when the tap hits nothing.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -48,6 +49,18 @@ public class UIButton : MonoBehaviour
 	private void OnClick()
 	{
 		if (this.isEnabled) EventDelegate.Execute(this.onClick);
+	}
+}
+
+/// <summary>On a click, sends functionName to the target with the clicked object (MapScene.OnSelect).</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	private void OnClick()
+	{
+		if (this.enabled) this.target.SendMessage(this.functionName, this.gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
