@@ -58,15 +58,23 @@ public class MapTests
 			Assert.Equal(TextMaster.GetText("TEXT_NOT_ENOUGH_TICKET"), Label(game, DIALOG + "TicketDialog/Label"));
 			Assert.Equal(3, UserData.GetTicketItem().num);
 			Assert.Equal(3, DataManager.userData.currentPrefectureId);
+			game.Tap(DIALOG + "No");
+			game.Tap(MAP + "ScrollView/Map/Selector/map_select_03");
+			game.RunUntil(() => game.IsActive("UI Root/TitleScene"), 2f, "the current prefecture did not go back");
 		}
 	}
 
 	[Fact]
-	public void TheFirstVisitShowsTheIntroThenTheNewsWhichTheNewsButtonReopens()
+	public void TheDaysColoursTintTheirPrefecturesAndTheFirstVisitShowsTheIntroThenTheNews()
 	{
 		using (var game = new GameRun())
 		{
 			GameManager gm = ToMap(game, 0, true);
+			foreach (HighProbabilityMapInfo info in DataManager.userData.highProbabilityMapInfo)
+			{
+				Assert.Equal(0.7f, game.Get<UISprite>(MAP + "ScrollView/Map/ColorMap/map_select_0" + info.id + "/Sprite").alpha);
+			}
+			Assert.Equal(4, game.Find(MAP + "ScrollView/Map/ColorMap").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 			gm.hasTsuchinokoNews = true;
 			game.Run(1f);
 			Assert.Equal(TextMaster.GetText("TEXT_MAP_FIRST_NEWS"), Label(game, DIALOG + "Label"));
