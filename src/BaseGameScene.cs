@@ -34,7 +34,7 @@ public class BaseGameScene : BaseScene {
 	/// Turns every button of the scene on or off.
 	/// </summary>
 	public void SetEnabledButtons(bool b) {
-		foreach (UIButton button in GetComponentsInChildren<UIButton>(true)) {
+		foreach (UIButton button in GetComponentsInChildren<UIButton>()) {
 			button.isEnabled = b;
 		}
 	}
