@@ -110,6 +110,7 @@ public class MapTests
 			Vector3 antenna = game.Find(MAP + "ScrollView/Map/Antenna").transform.localPosition;
 			Vector3 place = game.Find(MAP + "ScrollView/Map/Selector/map_select_0" + id).transform.localPosition;
 			Assert.Equal(place + new Vector3(-25f, 30f, 0f), antenna);
+			game.RunUntil(() => game.IsActive("UI Root/GameScene/PlaceObjects/Antenna"), 3f, "the field did not open there with the antenna");
 		}
 	}
 
