@@ -1,6 +1,7 @@
 // The host's part (Unity's, on a phone): loads the main scene, runs frames at a fixed step and
 // turns typed commands into what a player does. Commands, one a line, from standard input or a file:
-//   tap [PATH]          press, release and click on the object (alone: a tap on empty screen)
+//   tap [PATH]          press, release and click on the object (alone: a tap on empty screen);
+//                       NAME#N in a PATH is the Nth active child of that name
 //   drag PATH PATH...   press on the first object, drag over the others, release
 //   wait SECONDS        run frames for that much game time
 //   key escape          the Android back key
@@ -35,8 +36,8 @@ public static class Program
 					Engine.Step(Engine.FRAME_TIME);
 					break;
 				case "drag":
-					GameObject[] path = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(Find).ToArray();
-					if (path.All(go => go != null)) UICamera.Drag(path);
+					GameObject[] path = SplitPaths(rest);
+					if (path != null) UICamera.Drag(path);
 					Engine.Step(Engine.FRAME_TIME);
 					break;
 				case "wait":
@@ -68,12 +69,49 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>An active object by its path from a root object, e.g. "UI Root/TitleScene".</summary>
+	/// <summary>
+	/// An active object by its path from a root object, e.g. "UI Root/TitleScene". NAME#N in a path
+	/// is the Nth active child of that name, in the order `show` lists them.
+	/// </summary>
 	private static GameObject Find(string path)
 	{
-		GameObject go = GameObject.Find("/" + path.TrimStart('/'));
+		GameObject go = Resolve(path);
 		if (go == null) Console.WriteLine("no active object at " + path);
 		return go;
+	}
+
+	private static GameObject Resolve(string path)
+	{
+		string[] parts = path.Trim('/').Split('/');
+		Transform t = null;
+		foreach (string part in parts)
+		{
+			string[] nameIndex = part.Split('#');
+			int index = nameIndex.Length > 1 ? int.Parse(nameIndex[1]) : 1;
+			var candidates = (t == null ? Engine.RootObjects().Select(go => go.transform) : t.Cast<Transform>())
+				.Where(c => c.name == nameIndex[0] && c.gameObject.activeSelf).ToList();
+			if (index < 1 || index > candidates.Count) return null;
+			t = candidates[index - 1];
+		}
+		return t == null ? null : t.gameObject;
+	}
+
+	/// <summary>Paths separated by spaces, where a path may hold spaces too ("UI Root/...").</summary>
+	private static GameObject[] SplitPaths(string text)
+	{
+		var result = new System.Collections.Generic.List<GameObject>();
+		string current = "";
+		foreach (string word in text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			current = current.Length == 0 ? word : current + " " + word;
+			GameObject go = Resolve(current);
+			if (go == null) continue;
+			result.Add(go);
+			current = "";
+		}
+		if (current.Length == 0 && result.Count > 0) return result.ToArray();
+		Console.WriteLine("no active object at " + (current.Length > 0 ? current : text));
+		return null;
 	}
 
 	private static void Show(Transform t, string indent)
