@@ -121,7 +121,7 @@ namespace UnityEngine
 		{
 			foreach (JProperty p in json.Properties())
 			{
-				if (p.Name == "type" || p.Name == "$type") continue;
+				if ((p.Name == "type" && target is Component) || p.Name == "$type") continue;
 				MemberInfo member = FindMember(target.GetType(), p.Name);
 				if (member == null) throw new Exception(target.GetType().Name + " has no field " + p.Name);
 				var field = member as FieldInfo;
