@@ -1587,11 +1587,14 @@ public class GameScene : AdjustTimeScene
 		if (useFue)
 		{
 			pinfo.lastUsedFueTime = pinfo.lastUsedFueTime + diffTimeSpan;
+			fueCounter.Setup(pinfo.usedFueId, pinfo.lastUsedFueTime);
 		}
 		if (useSake)
 		{
 			pinfo.lastUsedSakeTime = pinfo.lastUsedSakeTime + diffTimeSpan;
+			sakeCounter.Setup(pinfo.usedSakeId, pinfo.lastUsedSakeTime);
 		}
+		SetUserItemInfo();
 	}
 
 	///<summary>
