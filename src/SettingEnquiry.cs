@@ -1,5 +1,8 @@
 using UnityEngine;
 
-// SKELETON: to be made to work (settings issue)
+/// <summary>
+/// Enquiry panel of the settings; SettingScene only shows and hides it (the enquiry button opens
+/// the enquiry URL).
+/// </summary>
 public class SettingEnquiry : MonoBehaviour {
 }

@@ -91,6 +91,7 @@ public class SettingScene : AdjustTimeScene
 
     public void GotoLicense()
     {
+        ChangeMode(CHANGE_MODE.LICENSE);
     }
 
 	public void GotoActOnSpecifiedCommercialTransactions()

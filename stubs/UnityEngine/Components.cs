@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's built-in components and assets. Renderers draw nothing; an
-// AudioSource prints what it plays and reports isPlaying until its clip's length has passed;
+// AudioSource prints what it plays at which volume, and each volume change while it plays, and
+// reports isPlaying until its clip's length has passed;
 // Texture2D.EncodeToPNG gives real PNG bytes of a blank image.
 using System;
 using System.IO;
@@ -18,10 +19,22 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public bool mute;
-		public float volume = 1f;
 		public int timeSamples;
 		private float startTime = -1f;
 		private bool paused;
+		private float mVolume = 1f;
+
+		public float volume
+		{
+			get { return this.mVolume; }
+			set
+			{
+				if (this.isPlaying && value != this.mVolume) Debug.Log("[Sound] " + this.clip.name + " vol " + Vol(value));
+				this.mVolume = value;
+			}
+		}
+
+		private static string Vol(float v) { return v.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
 
 		public bool isPlaying
 		{
@@ -32,7 +45,7 @@ namespace UnityEngine
 		{
 			this.startTime = Time.time;
 			this.paused = false;
-			if (this.clip != null) Debug.Log("[Sound] play " + this.clip.name);
+			if (this.clip != null) Debug.Log("[Sound] play " + this.clip.name + " vol " + Vol(this.mVolume));
 		}
 
 		public void Pause() { this.paused = true; }
