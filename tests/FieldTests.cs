@@ -129,7 +129,7 @@ public class FieldTests
 			Assert.False(game.IsActive("UI Root/Dialog/DialogM"));
 			game.Run(120f);
 			Assert.Equal("zukan_tutinoko_name_01", game.Get<UISprite>("UI Root/Dialog/DialogM/Contents/TsuchinokoWindow/Name").spriteName);
-			Assert.Equal("play bgm_game", game.Log.Last(l => l.Contains("play bgm_")).Replace("[Sound] ", ""));
+			Assert.StartsWith("play bgm_game vol", game.Log.Last(l => l.Contains("play bgm_")).Replace("[Sound] ", ""));
 		}
 	}
 
