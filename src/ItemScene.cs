@@ -26,6 +26,22 @@ public class ItemScene : AdjustTimeScene {
 		base.SceneInit();
 		SetList(sakeGrid, ItemMasterData.TYPE_SAKE);
 		SetList(fueGrid, ItemMasterData.TYPE_FUE);
+
+		// Tutorial: only the tutorial's item can be used, after its window.
+		if (isTutorial)
+		{
+			SetEnabledButtons(false);
+			tc.OpenWindow(TutorialMessageMasterData.STEP_ITEM2, OnCloseTutorialWindow);
+		}
+	}
+
+	private void OnCloseTutorialWindow()
+	{
+		UIButton button = fueGrid.transform.Find("Item" + TutorialController.TUTORIAL_ITEM_ID).GetComponent<UIButton>();
+		tc.SetArrowParent(button.transform);
+		tc.SetVisibleArrow(true);
+		tc.SetArrowPosition(TutorialController.POSITION_ITEM2);
+		button.isEnabled = true;
 	}
 
 	public override void SceneDestroy()
@@ -70,6 +86,15 @@ public class ItemScene : AdjustTimeScene {
 	{
 		SoundPlayer.GetInstance().PlaySe(0, false);
 		UseItem(item);
+
+		// Tutorial: step 9 is saved with its window, and the field goes on from there.
+		if (isTutorial)
+		{
+			SetEnabledButtons(false);
+			tc.ResetArrow();
+			tc.OpenWindow(TutorialMessageMasterData.STEP_ITEM3, GotoGame);
+			return;
+		}
 		GotoGame();
 	}
 

@@ -22,6 +22,10 @@ public class PictureBookScene : AdjustTimeScene
 	[SerializeField]
 	private GameObject detail = null;
 
+	/// <summary>Back button.</summary>
+	[SerializeField]
+	private UIButton backButton = null;
+
 	/// <summary>Cells in number order.</summary>
 	private List<UIButton> cells = new List<UIButton>();
 
@@ -46,7 +50,21 @@ public class PictureBookScene : AdjustTimeScene
 	public override void SceneStart()
 	{
 		base.SceneStart();
-		// Tutorial (step 11): the picture book's windows and the arrow on cells[0] start here.
+
+		// Tutorial: the first creature's detail, then back.
+		if (isTutorial)
+		{
+			SetEnabledButtons(false);
+			tc.OpenWindow(TutorialMessageMasterData.STEP_PICTURE_BOOK2, OnCloseTutorialWindow);
+		}
+	}
+
+	private void OnCloseTutorialWindow()
+	{
+		tc.SetArrowParent(cells[0].transform);
+		tc.SetVisibleArrow(true);
+		tc.SetArrowPosition(TutorialController.POSITION_PICTURE_BOOK2);
+		cells[0].isEnabled = true;
 	}
 
 	public override void SceneDestroy()
@@ -121,7 +139,17 @@ public class PictureBookScene : AdjustTimeScene
 
 	private void OnCloseDetail(Dialog.RESULT result)
 	{
-		// Tutorial: the step 13 window follows the detail here.
+		if (isTutorial)
+		{
+			tc.ResetArrow();
+			cells[0].isEnabled = false;
+			tc.OpenWindow(TutorialMessageMasterData.STEP_PICTURE_BOOK3, OnCloseTutorialWindow2);
+		}
+	}
+
+	private void OnCloseTutorialWindow2()
+	{
+		backButton.isEnabled = true;
 	}
 
 	public void OnBackClick()
