@@ -27,8 +27,12 @@ public class Ticket : MonoBehaviour {
 		if (elapsedTime < MOVE_TIME) {
 			return;
 		}
-		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_TICKET, false);
+		SoundPlayer.GetInstance().PlaySe(GetSe(), false);
 		gs = null;
 		Destroy(gameObject);
+	}
+
+	protected virtual int GetSe() {
+		return SoundPlayer.SE_TICKET;
 	}
 }
