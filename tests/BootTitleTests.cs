@@ -18,6 +18,7 @@ public class BootTitleTests
 			Assert.Equal(3, DataManager.userData.currentPrefectureId);
 			Assert.True(game.IsActive("UI Root/CiScene/Logo2"));
 			game.Tap();
+			game.Run(0.1f);
 			Assert.True(game.IsActive("UI Root/TitleScene"));
 		}
 		using (var game = new GameRun(saveDir))

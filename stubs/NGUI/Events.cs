@@ -69,29 +69,35 @@ public class UICamera : MonoBehaviour
 	/// <summary>Gets the events of touches that hit no widget.</summary>
 	public static GameObject fallThrough;
 
-	/// <summary>A player's tap: press, release and click on the object, or on fallThrough when null.</summary>
+	/// <summary>A player's tap: press, release and click on the object, or on fallThrough when null, in the next frame.</summary>
 	public static bool Tap(GameObject target)
 	{
 		GameObject go = Reach(target);
 		if (go == null) return false;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		Engine.QueueInput(() =>
+		{
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		});
 		return true;
 	}
 
-	/// <summary>A player's drag: press on the first object, drag over the others, release.</summary>
+	/// <summary>A player's drag: press on the first object, drag over the others, release, in the next frame.</summary>
 	public static bool Drag(IList<GameObject> path)
 	{
 		GameObject first = Reach(path[0]);
 		if (first == null) return false;
-		first.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		foreach (GameObject over in path.Skip(1))
+		Engine.QueueInput(() =>
 		{
-			GameObject go = Reach(over);
-			if (go != null) go.SendMessage("OnDragOver", first, SendMessageOptions.DontRequireReceiver);
-		}
-		if (first != null) first.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			first.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject over in path.Skip(1))
+			{
+				GameObject go = Reach(over);
+				if (go != null) go.SendMessage("OnDragOver", first, SendMessageOptions.DontRequireReceiver);
+			}
+			first.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		});
 		return true;
 	}
 

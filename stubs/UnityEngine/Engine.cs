@@ -24,6 +24,14 @@ namespace UnityEngine
 
 		public static bool QuitRequested;
 
+		private static readonly List<Action> pendingInput = new List<Action>();
+
+		/// <summary>
+		/// Input for the next frame: it is handled after that frame's Updates, as the NGUI camera,
+		/// whose Update comes after the scene controller's, handles touches.
+		/// </summary>
+		public static void QueueInput(Action handle) { pendingInput.Add(handle); }
+
 		internal class Invocation
 		{
 			public MonoBehaviour target;
@@ -38,6 +46,7 @@ namespace UnityEngine
 			pendingDestroy.Clear();
 			invocations.Clear();
 			coroutines.Clear();
+			pendingInput.Clear();
 			Errors.Clear();
 			QuitRequested = false;
 			Time.time = 0f;
@@ -77,6 +86,9 @@ namespace UnityEngine
 			{
 				if (!b.isDestroyed && b.isActiveAndEnabled) Call(b, "Update");
 			}
+			List<Action> input = pendingInput.ToList();
+			pendingInput.Clear();
+			foreach (Action a in input) a();
 			foreach (Invocation inv in invocations.Where(i => i.time <= Time.time).ToList())
 			{
 				invocations.Remove(inv);
