@@ -24,6 +24,11 @@ public class ItemScene : AdjustTimeScene {
 	public override void SceneInit()
 	{
 		base.SceneInit();
+		// Tutorial: the tutorial item is held once, as when the section is first reached (also on a resume).
+		if (isTutorial)
+		{
+			UserData.GetItem(TutorialController.TUTORIAL_ITEM_ID).num = 1;
+		}
 		SetList(sakeGrid, ItemMasterData.TYPE_SAKE);
 		SetList(fueGrid, ItemMasterData.TYPE_FUE);
 

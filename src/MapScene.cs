@@ -473,6 +473,24 @@ public class MapScene : AdjustTimeScene {
 
     private void UpdateTsuchinokoPosition()
     {
+        // The Nth roaming super has the Nth marker; a marker with no creature stays hidden.
+        GameObject[] supers = { super1, super2, super3 };
+        List<MoveTsuchinokoInfo> superInfos = DataManager.userData.superTsuchinokoInfos;
+        for (int i = 0; i < supers.Length && i < superInfos.Count; i++)
+        {
+            SetTsuchinokoMarker(supers[i], superInfos[i]);
+        }
+
+        if (DataManager.userData.ultraTsuchinokoInfos.Count > 0)
+        {
+            SetTsuchinokoMarker(ultra, DataManager.userData.ultraTsuchinokoInfos[0]);
+        }
+    }
+
+    private void SetTsuchinokoMarker(GameObject marker, MoveTsuchinokoInfo tinfo)
+    {
+        marker.transform.localPosition = GetPlayerPrefecturePosition(tinfo.currentId);
+        marker.SetActive(true);
     }
 
     private void UpdateGps()

@@ -24,12 +24,27 @@ public class MapTests
 
 	private static string Label(GameRun game, string path) { return game.Get<UILabel>(path).text; }
 
+	/// <summary>Each roaming creature's marker is shown at the player position of its current prefecture.</summary>
+	private static void AssertMarkers(GameRun game)
+	{
+		var markers = new[] { "Super1", "Super2", "Super3" }.Zip(DataManager.userData.superTsuchinokoInfos)
+			.Append(("Ultra", DataManager.userData.ultraTsuchinokoInfos[0]));
+		foreach (var (marker, info) in markers)
+		{
+			PrefectureMasterData prefecture = PrefectureMaster.GetPrefecture(info.currentId);
+			Vector3 place = game.Find(MAP + "ScrollView/Map/Selector/map_select_0" + info.currentId).transform.localPosition;
+			Assert.True(game.IsActive(MAP + "ScrollView/Map/" + marker), marker);
+			Assert.Equal(place + new Vector3(prefecture.playerX, prefecture.playerY, 0f), game.Find(MAP + "ScrollView/Map/" + marker).transform.localPosition);
+		}
+	}
+
 	[Fact]
 	public void ATripSpendsTheTableTicketsAndMovesThePlayerAndTheRoamingCreatures()
 	{
 		using (var game = new GameRun())
 		{
 			ToMap(game, 10);
+			AssertMarkers(game);
 			int[] before = DataManager.userData.superTsuchinokoInfos.Select(s => s.currentId).ToArray();
 			game.Tap(MAP + "ScrollView/Map/Selector/map_select_05");
 			game.Run(1f);
@@ -40,6 +55,7 @@ public class MapTests
 			Assert.Equal(9, UserData.GetTicketItem().num);
 			Assert.Equal(5, DataManager.userData.currentPrefectureId);
 			Assert.Equal(before, DataManager.userData.superTsuchinokoInfos.Select(s => s.originId));
+			AssertMarkers(game);
 			Assert.NotNull(DataManager.userData.lastNewsInfo);
 			game.RunUntil(() => game.IsActive("UI Root/TitleScene"), 3f, "the map did not go back after the walk");
 		}
@@ -93,6 +109,8 @@ public class MapTests
 	[Theory]
 	[InlineData("34.69,135.5", 6)]
 	[InlineData(null, 3)]
+	[InlineData("35.012,135.768", 3)]
+	[InlineData("51.5,-0.12", 3)]
 	public void TheTitlesNoMakesTheFirstTripToTheGpsPrefectureOrTheSavedOne(string location, int id)
 	{
 		using (var game = new GameRun())
@@ -104,7 +122,7 @@ public class MapTests
 			game.Tap(DIALOG + "No");
 			game.RunUntil(() => DataManager.userData.tutorialStep == TutorialController.STEP_FINISHED, 5f, "no first trip");
 			GameManager gm = GameObject.Find("Main").GetComponent<GameManager>();
-			Assert.Equal(location == null ? -1 : id, gm.gpsPrefectureId);
+			Assert.Equal(id == 6 ? id : -1, gm.gpsPrefectureId);
 			Assert.Equal(id, DataManager.userData.gpsPrefectureId);
 			Assert.Equal(id, DataManager.userData.currentPrefectureId);
 			Vector3 antenna = game.Find(MAP + "ScrollView/Map/Antenna").transform.localPosition;

@@ -131,6 +131,18 @@ public class TutorialTests
 			Assert.Equal(7, CloseWindow(game));
 			Assert.True(game.IsActive("UI Root/GameScene/TopButtons/ItemButton/Arrow"));
 			Assert.Equal(7, SaveDataManager.LoadUser().tutorialStep);
+
+			// The item used before the restart is held once again, and its use leaves 0.
+			game.Tap("UI Root/GameScene/TopButtons/ItemButton");
+			Assert.Equal(8, CloseWindow(game));
+			string item = "UI Root/ItemScene/FueList/Item" + TutorialController.TUTORIAL_ITEM_ID;
+			Assert.Equal("1", game.Get<UILabel>(item + "/Num").text);
+			game.Tap(item);
+			Assert.Equal(9, CloseWindow(game));
+			Assert.Equal(0, SaveDataManager.LoadUser().items.Find(i => i.id == TutorialController.TUTORIAL_ITEM_ID).num);
+			game.Run(1f);
+			Assert.Equal(10, CloseWindow(game));
+			Assert.True(game.IsActive("UI Root/GameScene/FrontObjects/BottomObjects/FueCounter"));
 		}
 	}
 }
