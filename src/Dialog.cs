@@ -212,8 +212,10 @@ public class Dialog : MonoBehaviour {
 		//カスタムコンテンツの後始末
 		if( this.custumContents != null) {
 			this.custumContents.SetActive(false);
-			// Custom contents go back, inactive, to the parent they had before Open.
+			// Custom contents go back, inactive, to the parent they had before Open, and no longer
+			// belong to the dialog.
 			this.custumContents.transform.parent = this.contentsParent;
+			this.custumContents = null;
 		}
 	}
 

@@ -52,6 +52,7 @@ public class DialogL : MonoBehaviour
         {
             this.contents.SetActive(false);
             this.contents.transform.parent = this.contentsParent;
+            this.contents = null;
         }
     }
 }

@@ -92,6 +92,8 @@ public class FadeController : MonoBehaviour
         this.elapsedTime += Time.deltaTime;
         if (this.elapsedTime > this.time)
         {
+            color.a = this.end;
+            this.sr.material.color = color;
             this.state = STATE.IDLE;
             this.callback();
         }

@@ -109,6 +109,7 @@ public class FieldTsuchinoko : MonoBehaviour
 	private int order;
 	private SpriteSet spriteSet;
 	private Sprite ticket;
+	private System.Collections.Generic.List<Sprite> cropedSprites = new System.Collections.Generic.List<Sprite>();
 
 	[System.NonSerialized]
 	public TsuchinokoMasterData master;
@@ -680,6 +681,12 @@ public class FieldTsuchinoko : MonoBehaviour
 		}
 		
 		Sprite s = Sprite.Create(baseSprite.texture, frameRect, new Vector2(0.5f, 1.0f), 1.0f);
+		// A cropped sprite made here before is destroyed when it is replaced.
+		if (cropedSprites.Remove(sr.sprite))
+		{
+			Destroy(sr.sprite);
+		}
+		cropedSprites.Add(s);
 		sr.sprite = s;
 		sr.sortingOrder = order;
 
@@ -736,6 +743,7 @@ public class FieldTsuchinoko : MonoBehaviour
 			return;
 		}
 
+		elapsedTime = 0f;
 		state = STATE.UP_WAIT;
 	}
 

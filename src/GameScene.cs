@@ -989,7 +989,7 @@ public class GameScene : AdjustTimeScene
 			// n min every Interval
 			long n = (long)(end - checkedTime).TotalSeconds / intervel;		
 			// numLimit - num
-			n = (int)Mathf.Min(endNum - num, n);
+			n = (endNum - num) > 0 ? (int)Mathf.Min(endNum - num, n) : 0;
 			plus += (int)n;
 			num += (int)n;
 			// The clock moves only by the time the added creatures used, not to the end of the
@@ -1411,6 +1411,12 @@ public class GameScene : AdjustTimeScene
 		PlayTsuchinoko();
 		// Buttons come back on at once here, even in the tutorial.
 		SetEnabledButtons(true);
+
+		// After a first king, OnCloseKingDialog has already opened the next queued capture.
+		if (UserData.GetTsuchinokoCount(55) != 1)
+		{
+			OpenTsuchinokoDialogQueue();
+		}
 	}
 	
 	/// <summary>

@@ -223,13 +223,12 @@ public class SoundPlayer : MonoBehaviour
     {
         this.bgmVolume = volume;
         this.bgmSource.volume = volume;
+        this.jingleSource.volume = volume;
     }
 
     public void SetSeVolume(float volume)
     {
         this.seVolume = volume;
-
-        this.jingleSource.volume = volume;
 
         for (int i = 0; i < this.seSources.Length; i++)
         {

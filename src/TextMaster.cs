@@ -16,9 +16,9 @@ public class TextMaster : UnityEngine.ScriptableObject
 
         if (param != null)
         {
-            for(int i = 0; i < param.Length; i++){
-                // Replacement runs in order, so with ten or more params, "$1" also rewrites the
-                // start of "$10".
+            for(int i = param.Length - 1; i >= 0; i--){
+                // Replacement runs from the last, so "$10" is replaced before "$1" could rewrite its
+                // start.
                 text = text.Replace("$" + (i + 1), param[i]);
             }
         }

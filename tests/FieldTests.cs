@@ -68,8 +68,11 @@ public class FieldTests
 		string dir = SaveFinishedPlayer(null, Creature(1));
 		using (var game = ToField(dir))
 		{
-			Pull(game, OnField(game)[0], 1);
-			game.Run(1.5f);
+			UICamera.Tap(OnField(game)[0].gameObject);
+			game.Run(0.2f);
+			Sprite cropped = OnField(game)[0].GetComponentInChildren<SpriteRenderer>().sprite;
+			game.Run(2f);
+			Assert.True(cropped == null, "a replaced cropped sprite stays");
 			Assert.Equal(1, UserData.GetTsuchinokoCount(1));
 			Assert.True(game.IsActive("UI Root/Dialog/DialogM/Contents/TsuchinokoWindow"));
 			Assert.Equal("1", game.Get<UILabel>("UI Root/Dialog/DialogM/Contents/TsuchinokoWindow/Count").text);
