@@ -28,6 +28,10 @@ public class FieldTsuchinoko : MonoBehaviour
 				private const float TSUCHINOKO_CENTER_DX = 10f;
 	private const float MIN_VOICE_INTERVAL = 20f;
 	private const float MAX_VOICE_INTERVAL = 60f;
+	/// <summary>
+	/// The speeds are given per frame at this rate.
+	/// </summary>
+	private const float FRAMES_PER_SECOND = 60f;
 	private const int KING_NUM = 10000;
 
 	[SerializeField]
@@ -133,7 +137,7 @@ public class FieldTsuchinoko : MonoBehaviour
 
 		if (state == STATE.HIDE)
 		{
-			spriteHeight += Time.deltaTime * MAX_VOICE_INTERVAL * GROW_SPEED;
+			spriteHeight += Time.deltaTime * FRAMES_PER_SECOND * GROW_SPEED;
 			if (spriteHeight > VISIBLE_HEIGHT)
 			{
 				spriteHeight = VISIBLE_HEIGHT;
@@ -220,7 +224,7 @@ public class FieldTsuchinoko : MonoBehaviour
 		}
 		else if (state == STATE.UP)
 		{
-			float s = scale.y - Time.deltaTime * MAX_VOICE_INTERVAL * SCALE_DOWN_SPEED;
+			float s = scale.y - Time.deltaTime * FRAMES_PER_SECOND * SCALE_DOWN_SPEED;
 			if (s < 1f)
 			{
 				s = 1f;
@@ -272,9 +276,9 @@ public class FieldTsuchinoko : MonoBehaviour
 				// These flags are only acted on at the end of Update, after the state change has
 				// been stored. Remove() is then called after startPos and state are already
 				// consistent.
-				isFeverAppear = isNew;
+				isNewAppear = isNew;
 				isKingAppear = isKing;
-				isNewAppear = master.type == 8;
+				isFeverAppear = master.type == 8;
 
 				rareLight.SetActive(false);
 				
@@ -408,18 +412,18 @@ public class FieldTsuchinoko : MonoBehaviour
 		}
 
 		if( isKingAppear ){
-			gs.StartKingEffetct();
+			gs.StartKingEffect();
 			Remove();
 		}
 
-		if(isFeverAppear){
+		if(isNewAppear){
 			gs.OpenTsuchinokoDialog(info.id);
 		}
-		else if(isNewAppear){
-			gs.StartFeverEffetct();
+		else if(isFeverAppear){
+			gs.StartFeverEffect();
 		}
 
-		if(isNewAppear){
+		if(isFeverAppear){
 			Remove();
 		}
 	}
@@ -766,17 +770,17 @@ public class FieldTsuchinoko : MonoBehaviour
 		if (info.isTsuchinoko)
 		{
 			UserData.AddTsuchinokoCount(info.id);
-			TrachTsuchinokoEvent(info.id);
+			TrackTsuchinokoEvent(info.id);
 
 			if (IsKing())
 			{
 				UserData.AddTsuchinokoCount((int)TsuchinokoID.KING);
-				TrachTsuchinokoEvent((int)TsuchinokoID.KING);
+				TrackTsuchinokoEvent((int)TsuchinokoID.KING);
 			}
 		}
 	}
 
-	private void TrachTsuchinokoEvent(int id)
+	private void TrackTsuchinokoEvent(int id)
 	{
 		if (gs.isTutorial)
 		{
@@ -790,7 +794,7 @@ public class FieldTsuchinoko : MonoBehaviour
 			return;
 		}
 
-		gs.TrackTsuchinoEvent(id);
+		gs.TrackTsuchinokoEvent(id);
 	}
 
 	private bool IsNewTsuchinoko()

@@ -1247,7 +1247,7 @@ public class GameScene : AdjustTimeScene
 	/// Track the tsuchinoko event.
 	/// </summary>
 	/// <param name="id">Identifier.</param>
-	public void TrackTsuchinoEvent(int id)
+	public void TrackTsuchinokoEvent(int id)
 	{
 		// The id is sent as the event label, with a value of 1 for each capture.
 		gm.ga.analytics.TrackEvent("EVT_TSUCHNOKO", "" + id, "GET", 1);
@@ -1335,7 +1335,7 @@ public class GameScene : AdjustTimeScene
 		{
 			// Fever starts only after its dialog closes, so the queue stays held until
 			// OnCompleteFeverEffect.
-			StartFeverEffetct();
+			StartFeverEffect();
 		}
 
 		OpenTsuchinokoDialogQueue();
@@ -1362,7 +1362,7 @@ public class GameScene : AdjustTimeScene
 		// King tsuchinoko
 		if (id == 55)
 		{
-			StartKingEffetct();
+			StartKingEffect();
 		}
 		else
 		{
@@ -1373,7 +1373,7 @@ public class GameScene : AdjustTimeScene
 	/// <summary>
 	/// Start the king effect.
 	/// </summary>
-	public void StartKingEffetct()
+	public void StartKingEffect()
 	{
 		SetEnabledButtons(false);
 		
@@ -1452,7 +1452,7 @@ public class GameScene : AdjustTimeScene
 	/// <summary>
 	/// Start the fever effect.
 	/// </summary>
-	public void StartFeverEffetct()
+	public void StartFeverEffect()
 	{
 		isFever = true;
 		// isFeverStart stays false until the effect calls OnFeverStart. UpdateFever times nothing
@@ -1667,11 +1667,11 @@ public class GameScene : AdjustTimeScene
 		omanjyuLeafNum = 0;
 		ticketLeafNum = 0;
 
-		normalTsuchinoko = TsuchinokoMaster.GetTypeeTsuchinoko((int)TsuchinokoMaster.Type.NORMAL);
-		color1Tsuchinoko = TsuchinokoMaster.GetTypeeTsuchinoko((int)TsuchinokoMaster.Type.COLOR1);
-		color2Tsuchinoko = TsuchinokoMaster.GetTypeeTsuchinoko((int)TsuchinokoMaster.Type.COLOR2);
+		normalTsuchinoko = TsuchinokoMaster.GetTypeTsuchinoko((int)TsuchinokoMaster.Type.NORMAL);
+		color1Tsuchinoko = TsuchinokoMaster.GetTypeTsuchinoko((int)TsuchinokoMaster.Type.COLOR1);
+		color2Tsuchinoko = TsuchinokoMaster.GetTypeTsuchinoko((int)TsuchinokoMaster.Type.COLOR2);
 		localTsuchinoko = TsuchinokoMaster.GetLocalTsuchinoko(pinfo.id);
-		feverTsuchinoko = TsuchinokoMaster.GetTypeeTsuchinoko((int)TsuchinokoMaster.Type.FEVER);	
+		feverTsuchinoko = TsuchinokoMaster.GetTypeTsuchinoko((int)TsuchinokoMaster.Type.FEVER);	
 
 		// Rare tsuchnioko
 		superTsuchinoko = null;
@@ -1714,10 +1714,10 @@ public class GameScene : AdjustTimeScene
 		}
 
 		// Fever
-		TsuchinokoInfo fevertokoInfo = GetFeverTsuchinoko();
-		if (fevertokoInfo != null)
+		TsuchinokoInfo feverInfo = GetFeverTsuchinoko();
+		if (feverInfo != null)
 		{
-			return fevertokoInfo;
+			return feverInfo;
 		}
 		
 		// Possibility

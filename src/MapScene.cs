@@ -865,14 +865,14 @@ public class MapScene : AdjustTimeScene {
 
     private void FadeIn()
     {
-        string prevition = SceneController.GetInstance().GetPrevSceneName();
+        string prevScene = SceneController.GetInstance().GetPrevSceneName();
         // The fade-in matches the way the player arrived: a door from the shop, a wipe from the
         // title, a slide otherwise.
-        if (prevition.Contains("ShopScene"))
+        if (prevScene.Contains("ShopScene"))
         {
             DoorOpen();
         }
-        else if (prevition == "TitleScene")
+        else if (prevScene == "TitleScene")
         {
             WipeFader fader = GameObject.Find("WipeFader").GetComponent<WipeFader>();
             fader.FadeIn(OnCompleteFade);

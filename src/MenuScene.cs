@@ -108,15 +108,15 @@ public class MenuScene : AdjustTimeScene {
     /// </summary>
     private void FadeIn()
     {
-        string prevition = SceneController.GetInstance().GetPrevSceneName();
-        if (prevition.Contains("ShopScene"))
+        string prevScene = SceneController.GetInstance().GetPrevSceneName();
+        if (prevScene.Contains("ShopScene"))
         {
             // Buttons stay locked until the door opens, because OnCompleteFadeIn is what enables
             // them.
             SetEnabledButtons(false);
             DoorOpen();
         }
-        else if ((prevition == "HowToScene") || ( prevition == "SettingScene"))
+        else if ((prevScene == "HowToScene") || ( prevScene == "SettingScene"))
         {
             SetEnabledButtons(false);
             WipeFader fader = GameObject.Find("WipeFader").GetComponent<WipeFader>();

@@ -50,7 +50,7 @@ public class ShopDetailWindow : MonoBehaviour
 	{
 		// In the tutorial the large dialog's close button is re-enabled before it closes, and the
 		// tutorial moves on to its next step.
-		if (shopManager.IsTutorila()) {
+		if (shopManager.IsTutorial()) {
 			transform.root.Find ("Dialog/DialogL").GetComponent<Dialog>().SetEnabledCloseButton (true);
 			shopManager.StartTutorial2 ();
 		}
@@ -63,7 +63,7 @@ public class ShopDetailWindow : MonoBehaviour
 
 		Dialog dialog = transform.root.Find("Dialog/DialogS").GetComponent<Dialog>();
 
-		if (shopManager.IsTutorila ()) {
+		if (shopManager.IsTutorial ()) {
 			TutorialController tutorialController = TutorialController.GetInstance ();
 			tutorialController.SetArrowParent (dialog.transform);
 			tutorialController.SetArrowPosition (TutorialController.POSITION_SHOP3);
@@ -84,7 +84,7 @@ public class ShopDetailWindow : MonoBehaviour
 	public void OnNoClick()
 	{
 		// During the tutorial, No is ignored so the player has to go through with the exchange.
-		if (shopManager.IsTutorila ()) {
+		if (shopManager.IsTutorial ()) {
 			return;
 		}
 

@@ -244,9 +244,9 @@ public class ShopManager : MonoBehaviour {
 			info.isConsumeUnitRight			= true;
 			mItemWindows[i].SetInfo(info);
 			mItemWindows[i].gameObject.SetActive(true);
-			ShopExchangeButton[] spBtns = mItemWindows[i].GetComponentsInChildren<ShopExchangeButton>(true);
-			foreach (ShopExchangeButton spBtn in spBtns) {
-				spBtn.productMasterData = productData;
+			ShopExchangeButton[] exBtns = mItemWindows[i].GetComponentsInChildren<ShopExchangeButton>(true);
+			foreach (ShopExchangeButton exBtn in exBtns) {
+				exBtn.productMasterData = productData;
 			}
 			i++;
 			if (i >= mItemWindows.Length) break;
@@ -288,7 +288,7 @@ public class ShopManager : MonoBehaviour {
 		isVisited = true;
 	}
 
-	public bool IsTutorila() {
+	public bool IsTutorial() {
 		return mBaseScene.isTutorial;
 	}
 

@@ -36,7 +36,7 @@ public class TsuchinokoMaster : UnityEngine.ScriptableObject {
     /// <summary>
     /// Returns only the first creature of this type; use the plural method for all of them.
     /// </summary>
-    public static TsuchinokoMasterData GetTypeeTsuchinoko(int type)
+    public static TsuchinokoMasterData GetTypeTsuchinoko(int type)
     {
         return DataManager.tsuchinokoMaster.data.Find (c => c.type == type);
     }
@@ -44,7 +44,7 @@ public class TsuchinokoMaster : UnityEngine.ScriptableObject {
     /// <summary>
     /// Returns all creatures of this type in table order, or an empty list.
     /// </summary>
-    public static List<TsuchinokoMasterData> GetTypeeTsuchinokos(int type)
+    public static List<TsuchinokoMasterData> GetTypeTsuchinokos(int type)
     {
         List<TsuchinokoMasterData> list = new List<TsuchinokoMasterData> ();
         foreach (var data in DataManager.tsuchinokoMaster.data)

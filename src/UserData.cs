@@ -62,8 +62,8 @@ public class UserData
             this.items.Add (item);
         }
         //スーパーとウルトラの初期位置を決める
-        InitTsuchinokoPosition (this.superTsuchinokoInfos, TsuchinokoMaster.GetTypeeTsuchinokos(TsuchinokoMasterData.TYPE_SUPER));
-        InitTsuchinokoPosition(this.ultraTsuchinokoInfos, TsuchinokoMaster.GetTypeeTsuchinokos(TsuchinokoMasterData.TYPE_ULTRA));
+        InitTsuchinokoPosition (this.superTsuchinokoInfos, TsuchinokoMaster.GetTypeTsuchinokos(TsuchinokoMasterData.TYPE_SUPER));
+        InitTsuchinokoPosition(this.ultraTsuchinokoInfos, TsuchinokoMaster.GetTypeTsuchinokos(TsuchinokoMasterData.TYPE_ULTRA));
 
         //位置を反映する
         GameManager.MoveTsuchinoko(this.superTsuchinokoInfos);
