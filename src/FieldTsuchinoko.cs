@@ -278,7 +278,7 @@ public class FieldTsuchinoko : MonoBehaviour
 				// consistent.
 				isNewAppear = isNew;
 				isKingAppear = isKing;
-				isFeverAppear = master.type == 8;
+				isFeverAppear = master.type == (int)TsuchinokoMaster.Type.FEVER;
 
 				rareLight.SetActive(false);
 				
@@ -801,7 +801,7 @@ public class FieldTsuchinoko : MonoBehaviour
 	{
 		if (gs.isTutorial)
 		{
-			return gs.tc.GetStep() == 1;
+			return gs.tc.GetStep() == TutorialMessageMasterData.STEP_GAME1;
 		}
 
 		if (!info.isTsuchinoko)

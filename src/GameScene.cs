@@ -480,7 +480,7 @@ public class GameScene : AdjustTimeScene
 		if (isTutorial) {
 			// In tutorial step 10, creatures spawn only after coming back from another scene,
 			// never on the first entry from the title.
-			if (tc.GetStep() == 10 && SceneController.GetInstance().GetPrevSceneName() != "TitleScene")
+			if (tc.GetStep() == TutorialMessageMasterData.STEP_ITEM4 && SceneController.GetInstance().GetPrevSceneName() != "TitleScene")
 			{
 				AddForElapsed();
 			}
@@ -507,7 +507,7 @@ public class GameScene : AdjustTimeScene
 		// Update possibility of new tsuchinoko
 		if (!gm.hasTsuchinokoNews && gm.UpdateTsuchinokoNews())
 		{
-			SoundPlayer.GetInstance().PlaySe(24, false);
+			SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_NEWS, false);
 			StartMapButtonTween();
 			gm.hasTsuchinokoNews = true;
 		}
@@ -821,14 +821,14 @@ public class GameScene : AdjustTimeScene
 		// Tutorial - Process when tsuchinoko is destoried
 		if (isTutorial)
 		{
-			if (tc.GetStep() == 2)
+			if (tc.GetStep() == TutorialMessageMasterData.STEP_GAME2)
 			{
 				// Delayed by one second so the catch animation can finish before the next tutorial
 				// window opens.
 				Invoke("StartTutorial3", 1f);
 			}
 
-			if (tc.GetStep() == 10)
+			if (tc.GetStep() == TutorialMessageMasterData.STEP_ITEM4)
 			{
 				tutorialTsuchinokoCount++;
 				// Step 10 goes on to the collection tutorial after three removals;
@@ -1360,7 +1360,7 @@ public class GameScene : AdjustTimeScene
 		
 		int id = dialogQueue.Dequeue();
 		// King tsuchinoko
-		if (id == 55)
+		if (id == TsuchinokoMasterData.ID_KING)
 		{
 			StartKingEffect();
 		}
@@ -1382,7 +1382,7 @@ public class GameScene : AdjustTimeScene
 		{
 			// The buttons are already locked above, so they stay off until the king effect runs
 			// later.
-			dialogQueue.Enqueue(55);
+			dialogQueue.Enqueue(TsuchinokoMasterData.ID_KING);
 			return;
 		}
 		
@@ -1394,7 +1394,7 @@ public class GameScene : AdjustTimeScene
 		bottomObjects.gameObject.SetActive(false);
 
 		// 1st
-		bool isFirst = UserData.GetTsuchinokoCount(55) == 1;
+		bool isFirst = UserData.GetTsuchinokoCount(TsuchinokoMasterData.ID_KING) == 1;
         gameObject.AddComponent<KingEffect>().Setup(OnCompleteKingEffect, isFirst ? OnWaitKingEffect : null);
     }
 	
@@ -1413,7 +1413,7 @@ public class GameScene : AdjustTimeScene
 		SetEnabledButtons(true);
 
 		// After a first king, OnCloseKingDialog has already opened the next queued capture.
-		if (UserData.GetTsuchinokoCount(55) != 1)
+		if (UserData.GetTsuchinokoCount(TsuchinokoMasterData.ID_KING) != 1)
 		{
 			OpenTsuchinokoDialogQueue();
 		}
@@ -1426,7 +1426,7 @@ public class GameScene : AdjustTimeScene
 	{
 		// First alert process from here
 		newIcon.gameObject.SetActive(UserData.ExistsNewTsuchinokoCaptureInfo());
-		tsuchinokoWindow.Setup(TsuchinokoMaster.GetTsuchinoko(55));
+		tsuchinokoWindow.Setup(TsuchinokoMaster.GetTsuchinoko(TsuchinokoMasterData.ID_KING));
 		OpenDialogM(tsuchinokoWindow.gameObject, OnCloseKingDialog);
 		
 		// Show pot
@@ -1481,7 +1481,7 @@ public class GameScene : AdjustTimeScene
 	/// </summary>
 	private void OnFeverMessage()
 	{
-		SoundPlayer.GetInstance().PlayBgm(3);
+		SoundPlayer.GetInstance().PlayBgm(SoundPlayer.BGM_SAMBA);
 	}
 	
 	/// <summary>
@@ -1524,7 +1524,7 @@ public class GameScene : AdjustTimeScene
 		SetRate();
 
 		// Fue or not
-		int bgm = IsValidFue(gm.timeManager.nowDateTime) ? 2 : 1;
+		int bgm = IsValidFue(gm.timeManager.nowDateTime) ? SoundPlayer.BGM_GAME_FUE : SoundPlayer.BGM_GAME;
 		SoundPlayer.GetInstance().PlayBgm(bgm);
 	}
 
@@ -1996,8 +1996,8 @@ public class GameScene : AdjustTimeScene
 			SetUserItemInfo();
 
 			// Fue switches the music only when first used; on reload InitSound has already picked
-			// BGM 2.
-			SoundPlayer.GetInstance().PlayBgm(2);
+			// the fue music.
+			SoundPlayer.GetInstance().PlayBgm(SoundPlayer.BGM_GAME_FUE);
 		}
 		
 		SetFueItem(true, pinfo.usedFueId);
@@ -2104,7 +2104,7 @@ public class GameScene : AdjustTimeScene
 			// During fever the fever music stays, and OnFeverEnd picks the music after that.
 			if (!isFever)
 			{
-				SoundPlayer.GetInstance().PlayBgm(1);
+				SoundPlayer.GetInstance().PlayBgm(SoundPlayer.BGM_GAME);
 			}
 		}
 	}
@@ -2225,7 +2225,7 @@ public class GameScene : AdjustTimeScene
 	private void InitSound()
 	{
 		// Not started FEVER
-		int bgm = IsValidFue(gm.timeManager.nowDateTime) ? 2 : 1;
+		int bgm = IsValidFue(gm.timeManager.nowDateTime) ? SoundPlayer.BGM_GAME_FUE : SoundPlayer.BGM_GAME;
 		SoundPlayer.GetInstance().PlayBgm(bgm);
 
 		// Init sound time
@@ -2241,7 +2241,7 @@ public class GameScene : AdjustTimeScene
 		{
 			// Int Range leaves out the top, so r is 0 or 1 and the two sounds are equally likely.
 			int r = UnityEngine.Random.Range(0, 2);
-			int id = (r == 0) ? 20 : 21;
+			int id = (r == 0) ? SoundPlayer.SE_WIND : SoundPlayer.SE_BIRD;
 			SoundPlayer.GetInstance().PlaySe(id, false);
 			// The next ambient sound plays 10 to 60 s later.
 			nextSoundTime = UnityEngine.Random.Range(MIN_SOUND_INTERVAL, MAX_SOUND_INTERVAL);
@@ -2375,7 +2375,7 @@ public class GameScene : AdjustTimeScene
 			tc.ResetArrow();
 		}
 
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SetEnabledButtons(false);
 
 		field.SetActive(false);
@@ -2410,7 +2410,7 @@ public class GameScene : AdjustTimeScene
 		// The arrow is hidden even outside the tutorial.
 		tc.SetVisibleArrow(false);
 		
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SetEnabledButtons(false);
 
 		field.SetActive(false);
@@ -2443,7 +2443,7 @@ public class GameScene : AdjustTimeScene
 
 		tc.SetVisibleArrow(false);
 		
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SetEnabledButtons(false);
 		
 		SlideFader fader = GameObject.Find("SlideFader").GetComponent<SlideFader>();
@@ -2470,7 +2470,7 @@ public class GameScene : AdjustTimeScene
 			gm.ga.analytics.TrackEvent("EVT_TUTORIAL", string.Empty, "ITEM", 0);
 		}
 
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		// No save or fade here; SceneDestroy saves when the scene changes.
 		SceneController.GetInstance().ChangeScene("ItemScene", false, false);
 	}

@@ -25,17 +25,17 @@ public class GameTsuchinokoWindow : MonoBehaviour {
 	}
 
 	public void OnTwitterClick() {
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SnsUtil.OpenTwitter(GameUtil.GetSnsMessage(data), image.sprite2D.texture, data.id);
 	}
 
 	public void OnLineClick() {
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SnsUtil.OpenLine(GameUtil.GetSnsMessage(data));
 	}
 
 	public void OnFacebookClick() {
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SnsUtil.OpenFacebook(GameUtil.GetSnsMessage(data));
 	}
 }

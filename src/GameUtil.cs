@@ -15,14 +15,14 @@ public class GameUtil {
 		// Types outside 1 to 8 keep the default of 1, so an unknown type shows the lowest star
 		// sprite.
 		int rea = 1;
-		if( type == 1 ) {rea = 1;}
-		if( type == 2 ) {rea = 2;}
-		if( type == 3 ) {rea = 2;}
-		if( type == 4 ) {rea = 3;}
-		if( type == 5 ) {rea = 4;}
-		if( type == 6 ) {rea = 5;}
-		if( type == 7 ) {rea = 4;}
-		if( type == 8 ) {rea = 3;}
+		if( type == TsuchinokoMasterData.TYPE_NORMAL ) {rea = 1;}
+		if( type == TsuchinokoMasterData.TYPE_COLOR1 ) {rea = 2;}
+		if( type == TsuchinokoMasterData.TYPE_COLOR2 ) {rea = 2;}
+		if( type == TsuchinokoMasterData.TYPE_LOCAL ) {rea = 3;}
+		if( type == TsuchinokoMasterData.TYPE_SUPER ) {rea = 4;}
+		if( type == TsuchinokoMasterData.TYPE_ULTRA ) {rea = 5;}
+		if( type == TsuchinokoMasterData.TYPE_KING ) {rea = 4;}
+		if( type == TsuchinokoMasterData.TYPE_FEVER ) {rea = 3;}
 
 		// Only single-digit star counts fit this name, since "0" is prefixed to the number.
 		return "zukan_rea_0" + rea.ToString();
@@ -58,22 +58,22 @@ public class GameUtil {
 	
 		string name = data.name;
 		// キング
-		if(data.type == 7) {
+		if(data.type == TsuchinokoMasterData.TYPE_KING) {
 			return TextMaster.GetText("TEXT_SNS_MESSAGE_KING", null);
 		}
 
 		// ウルトラ
-		if(data.type == 6) {
+		if(data.type == TsuchinokoMasterData.TYPE_ULTRA) {
 			return TextMaster.GetText("TEXT_SNS_MESSAGE_ULTRA", null);
 		}
 
 		// スーパー：つちのこ名
-		if(data.type == 5) {
+		if(data.type == TsuchinokoMasterData.TYPE_SUPER) {
 			return TextMaster.GetText("TEXT_SNS_MESSAGE_SUPER", new string[]{ name });
 		}
 
 		// えりあ：県名、つちのこ名
-		if(data.type == 4) {
+		if(data.type == TsuchinokoMasterData.TYPE_LOCAL) {
 			// Only this type also needs the prefecture name, which comes before the creature name
 			// in the arguments.
 			string ppName = PrefectureMaster.GetPrefecture(data.prefectureId).name;

@@ -89,7 +89,7 @@ public class ItemScene : AdjustTimeScene {
 
 	private void OnItemClick(ItemMasterData item)
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		UseItem(item);
 
 		// Tutorial: step 9 is saved with its window, and the field goes on from there.
@@ -117,7 +117,7 @@ public class ItemScene : AdjustTimeScene {
 
 	public void OnBackClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().BackScene(false);
 	}
 }

@@ -205,7 +205,7 @@ public class MapScene : AdjustTimeScene {
         {
             // The tutorial move costs a fixed 3, matching the 3 tickets granted in
             // OnCloseTutorialWindow1.
-            ticketNum = 3;
+            ticketNum = TutorialController.TUTORIAL_TICKET_NUM;
         }
         else
         {
@@ -439,22 +439,22 @@ public class MapScene : AdjustTimeScene {
 
             // Colour levels 4 down to 1 go from red through orange to yellow. Other values keep
             // the sprite's previous colour but still show it.
-            if (info.color == 4)
+            if (info.color == ProbabilityMasterData.COLOR_RED)
             {
                 SetColor(sprite, 1.0f, 0f, 0f);
             }
 
-            if (info.color == 3)
+            if (info.color == ProbabilityMasterData.COLOR_PINK)
             {
                 SetColor(sprite, 1.0f, 0.3f, 0f);
             }
 
-            if (info.color == 2)
+            if (info.color == ProbabilityMasterData.COLOR_ORANGE)
             {
                 SetColor(sprite, 1.0f, 0.6f, 0f);
             }
 
-            if (info.color == 1)
+            if (info.color == ProbabilityMasterData.COLOR_YELLOW)
             {
                 SetColor(sprite, 1.0f, 0.9f, 0f);
             }
@@ -560,7 +560,7 @@ public class MapScene : AdjustTimeScene {
         // with time 0 does neither.
         if (isSelected)
         {
-            SoundPlayer.GetInstance().PlaySe(18, true);
+            SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_WALK, true);
             player.GetComponent<TweenPosition>().SetOnFinished(new EventDelegate.Callback(OnFinishTween));
         }
     }
@@ -591,7 +591,7 @@ public class MapScene : AdjustTimeScene {
 
         SoundPlayer.GetInstance().StopAllSe();
         // Tutorial step 999 goes straight to the game instead of back to the previous scene.
-        if (isTutorial && (tc.GetStep() == 999))
+        if (isTutorial && (tc.GetStep() == TutorialController.STEP_FINISHED))
         {
             GotoGame();
         }
@@ -855,7 +855,7 @@ public class MapScene : AdjustTimeScene {
             return;
         }
 
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 
         SetEnabledButtons(false);
         TsuchinokoNewsInfo info = DataManager.userData.lastNewsInfo;
@@ -889,7 +889,7 @@ public class MapScene : AdjustTimeScene {
         // Clearing this blocks map taps and news during the leave transition.
         isCompletFade = false;
 
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
         SetEnabledButtons(false);
 
         DoorController door = GameObject.Find("Door").GetComponent<DoorController>();
@@ -921,7 +921,7 @@ public class MapScene : AdjustTimeScene {
     {
         isCompletFade = false;
 
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
         SetEnabledButtons(false);
 
         SlideFader fader = GameObject.Find("SlideFader").GetComponent<SlideFader>();
@@ -956,13 +956,13 @@ public class MapScene : AdjustTimeScene {
             return;
         }
 
-        tc.OpenWindow(15, OnCloseTutorialWindow1);
+        tc.OpenWindow(TutorialMessageMasterData.STEP_MAP2, OnCloseTutorialWindow1);
     }
 
     private void OnCloseTutorialWindow1()
     {
         // The tutorial grants exactly the 3 tickets that the tutorial move costs.
-        UserData.GetTicketItem().num += 3;
+        UserData.GetTicketItem().num += TutorialController.TUTORIAL_TICKET_NUM;
         SetTicketNum();
         isCloseTutorialWindow = true;
 

@@ -45,7 +45,7 @@ public class MenuScene : AdjustTimeScene {
     public void OnShopClick()
     {
         SetEnabledButtons(false);
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 
         DoorController door = GameObject.Find("Door").GetComponent<DoorController>();
         door.Close(0.5f, GotoShop);
@@ -65,7 +65,7 @@ public class MenuScene : AdjustTimeScene {
     public void OnHowToClick()
     {
         SetEnabledButtons(false);
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 
         WipeFader fader = GameObject.Find("WipeFader").GetComponent<WipeFader>();
         fader.FadeOut(GotoHowTo);
@@ -79,7 +79,7 @@ public class MenuScene : AdjustTimeScene {
     public void OnSettingClick()
     {
         SetEnabledButtons(false);
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 
         WipeFader fader = GameObject.Find("WipeFader").GetComponent<WipeFader>();
         fader.FadeOut(GotoSetting);
@@ -92,13 +92,13 @@ public class MenuScene : AdjustTimeScene {
 
     public void OnOsusumeClick()
     {
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
         AdcropsObserver.Show();
     }
 
     public void OnExitClick()
     {
-        SoundPlayer.GetInstance().PlaySe(0, false);
+        SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
         ExitApp();
     }
 

@@ -124,7 +124,7 @@ public class PictureBookScene : AdjustTimeScene
 	/// </summary>
 	private void OnSelect(TsuchinokoMasterData data)
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 
 		Transform t = detail.transform;
 		SetImages(t, data);
@@ -154,7 +154,7 @@ public class PictureBookScene : AdjustTimeScene
 
 	public void OnBackClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SetEnabledButtons(false);
 		SceneController.GetInstance().BackScene(false);
 	}

@@ -128,7 +128,7 @@ public class SettingScene : AdjustTimeScene
 	{
 		SetEnabledButtons(false);
 
-		SoundPlayer.GetInstance().PlaySe(0);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON);
 
 		WipeFader fader = GameObject.Find ("WipeFader").GetComponent<WipeFader> ();
 		fader.FadeOut (GoBack);
@@ -147,7 +147,7 @@ public class SettingScene : AdjustTimeScene
 	{
 		SetEnabledButtons(false);
 
-		SoundPlayer.GetInstance().PlaySe(0);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON);
 
 		changeMode = mode;
 		WipeFader fader = GameObject.Find ("WipeFader").GetComponent<WipeFader> ();

@@ -55,7 +55,7 @@ public class ShopDetailWindow : MonoBehaviour
 			shopManager.StartTutorial2 ();
 		}
 
-		SoundPlayer.GetInstance().PlaySe(0);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON);
 		transform.root.Find("Dialog/DialogL").GetComponent<Dialog>().Close();
 		shopManager.SetEnabledButtons(false);
 
@@ -88,7 +88,7 @@ public class ShopDetailWindow : MonoBehaviour
 			return;
 		}
 
-		SoundPlayer.GetInstance().PlaySe(0);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON);
 		transform.root.Find("Dialog/DialogL").GetComponent<Dialog>().Close();
 		shopManager.GoBackList();
 	}

@@ -53,7 +53,7 @@ public class ShopManager : MonoBehaviour {
 		if (mBaseScene.isTutorial == true) {
 			mBaseScene.tc.ResetArrow();
 		}
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SetEnabledButtons(false);
 		mDoorController.Close(0.5f, GotoBack);
 	}
@@ -61,7 +61,7 @@ public class ShopManager : MonoBehaviour {
 	// おまんじゅう・たてぶえ・おさけ・りょこうけんを押したとき
 	public void OnClickItem(GameObject itemButton) {
 		if (mBaseScene.isTutorial == true) {
-			if (mBaseScene.tc.GetStep() != 6) {
+			if (mBaseScene.tc.GetStep() != TutorialMessageMasterData.STEP_SHOP2) {
 				if (itemButton.name != "tatebue") { 
 					return;
 				}
@@ -69,7 +69,7 @@ public class ShopManager : MonoBehaviour {
 				return;
 			}
 		}
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SetEnabledButtons(false);
 		SetList(itemButton.name);
 		Dialog dialog = mBaseScene.OpenDialogL(list, OnCloseDialog);
@@ -84,8 +84,8 @@ public class ShopManager : MonoBehaviour {
 	// 交換
 	public void OnClickExchange(ProductMasterData productMasterData) {
 		if (mBaseScene.isTutorial == true) {
-			if (mBaseScene.tc.GetStep() != 6) {
-				if (productMasterData.id != 6) { 
+			if (mBaseScene.tc.GetStep() != TutorialMessageMasterData.STEP_SHOP2) {
+				if (productMasterData.id != TutorialController.TUTORIAL_PRODUCT_ID) { 
 					return;
 				}
 				mBaseScene.tc.ResetArrow();
@@ -94,7 +94,7 @@ public class ShopManager : MonoBehaviour {
 				return;
 			}
 		}
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		transform.root.Find("Dialog/DialogL").GetComponent<Dialog>().Close();
 		detail.SetWindow(productMasterData);
 		Dialog dialog = mBaseScene.OpenDialogL(detail.gameObject, OnCloseDialog);
@@ -111,7 +111,7 @@ public class ShopManager : MonoBehaviour {
 	// ダイアログが閉じたとき
 	public void OnCloseDialog(Dialog.RESULT result) {
 		if (mBaseScene.isTutorial == true) {
-			if (mBaseScene.tc.GetStep() != 6) {
+			if (mBaseScene.tc.GetStep() != TutorialMessageMasterData.STEP_SHOP2) {
 				return;
 			}
 			mBaseScene.tc.ResetArrow();
@@ -158,13 +158,13 @@ public class ShopManager : MonoBehaviour {
 			GetPrice();
 			break;
 		case "tatebue":
-			SetExchangeList(2, "shop_s_category_hue",	"shop_s_listthum_hue_0",	"shop_s_listname_hue_0");
+			SetExchangeList((int)ProductMaster.TYPE.OTHER, "shop_s_category_hue",	"shop_s_listthum_hue_0",	"shop_s_listname_hue_0");
 			break;
 		case "osake":
-			SetExchangeList(3, "shop_s_category_osake", "shop_s_listthum_sake_0",	"shop_s_listname_sake_0");
+			SetExchangeList((int)ProductMaster.TYPE.SAKE, "shop_s_category_osake", "shop_s_listthum_sake_0",	"shop_s_listname_sake_0");
 			break;
 		case "ryokouken":
-			SetExchangeList(1, "shop_s_category_ticket","shop_s_listthum_ticket_0","shop_s_listname_ticket_0");
+			SetExchangeList((int)ProductMaster.TYPE.TICKET, "shop_s_category_ticket","shop_s_listthum_ticket_0","shop_s_listname_ticket_0");
 			break;
 		}
 		currentListName = name;
@@ -227,8 +227,8 @@ public class ShopManager : MonoBehaviour {
 			info.buttonOffSpriteName		= "button_shop_exchange_off";
 			info.buttonOnSpriteName			= "button_shop_exchange_on";
 			info.buttonScriptName			= "ShopExchangeButton";
-			info.titleSpriteName			= titleSpriteName + (type == 1 ? 1 : productData.imageIndex);
-			if (type == 1) {
+			info.titleSpriteName			= titleSpriteName + (type == (int)ProductMaster.TYPE.TICKET ? 1 : productData.imageIndex);
+			if (type == (int)ProductMaster.TYPE.TICKET) {
 				info.number					= productData.num;
 				info.numberSpriteName 		= "shop_s_listname_manjyuu_num_0";
 				info.unitSpriteName	  		= "shop_s_listname_ticket_txt_mai";
@@ -296,11 +296,11 @@ public class ShopManager : MonoBehaviour {
 		if (mBaseScene.isTutorial == false) return;
 
 		// 馬の骨のアイテム数をリセットする
-		UserData.GetItem(2).num = 0;
+		UserData.GetItem(TutorialController.TUTORIAL_ITEM_ID).num = 0;
 		// 残りおまんじゅう数をリセットする
 		UserData.GetOmanjyuItem().num = 0;
 
-		mBaseScene.tc.OpenWindow(5, OnCloseTutorialWindow1);
+		mBaseScene.tc.OpenWindow(TutorialMessageMasterData.STEP_SHOP1, OnCloseTutorialWindow1);
 	}
 
 	private void OnCloseTutorialWindow1() {
@@ -308,7 +308,7 @@ public class ShopManager : MonoBehaviour {
 		mBaseScene.tc.SetArrowPosition(TutorialController.POSITION_SHOP1);
 
 		UserItemData userItemData = UserData.GetOmanjyuItem();
-		userItemData.num += 20;
+		userItemData.num += TutorialController.TUTORIAL_OMANJYU_NUM;
 		UpdateHeader();
 	}
 
@@ -316,7 +316,7 @@ public class ShopManager : MonoBehaviour {
 		if (mBaseScene.isTutorial == false) return;
 		
 		mBaseScene.tc.ResetArrow();
-		mBaseScene.tc.OpenWindow(6, OnCloseTutorialWindow2);
+		mBaseScene.tc.OpenWindow(TutorialMessageMasterData.STEP_SHOP2, OnCloseTutorialWindow2);
 	}
 	
 	private void OnCloseTutorialWindow2() {

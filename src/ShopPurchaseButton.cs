@@ -11,7 +11,7 @@ public class ShopPurchaseButton : MonoBehaviour {
 
 	public void OnClick() {
 		Debug.Log("OnClick ()");
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		if (IsOver()) {
 			transform.root.Find("Dialog/DialogL").GetComponent<Dialog>().Close();
 			shopManager.SetEnabledButtons(false);

@@ -23,7 +23,7 @@ public class TitleScene : BaseGameScene {
 		nextScene = "GameScene";
 		start.gameObject.SetActive(false);
 		copyright.gameObject.SetActive(false);
-		SoundPlayer.GetInstance().PlayBgm(0);
+		SoundPlayer.GetInstance().PlayBgm(SoundPlayer.BGM_TITLE);
 
 		StartOpening();
 
@@ -60,7 +60,7 @@ public class TitleScene : BaseGameScene {
 		if (user.isNotFirst == true && state == STATE.OPENING) {
 			GotoTitle();
 		}else if (state == STATE.TITLE) {
-			SoundPlayer.GetInstance().PlaySe(0, false);
+			SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 			CheckTime();
 		}
 	}
@@ -77,7 +77,7 @@ public class TitleScene : BaseGameScene {
 	// チュートリアルプレイするか確認
 	private void CheckTutorial() {
 		// 初回のときはあいさつを出す
-		bool result = !(user.isNotFirst == true && user.tutorialStep == 999);
+		bool result = !(user.isNotFirst == true && user.tutorialStep == TutorialController.STEP_FINISHED);
 		if (user.isNotFirst == false) {
 			user.isNotFirst = true;
 			user.tutorialStep = 0;
@@ -147,10 +147,10 @@ public class TitleScene : BaseGameScene {
 		if (prevFrame == mc.currentFrame) return;
 
 		// 効果音のため
-		if (mc.currentFrame == 26) SoundPlayer.GetInstance().PlaySe(22, false);
-		if (mc.currentFrame == 85) SoundPlayer.GetInstance().PlaySe(22, false);
-		if (mc.currentFrame == 134) SoundPlayer.GetInstance().PlaySe(22, false);
-		if (mc.currentFrame == 196) SoundPlayer.GetInstance().PlaySe(23, false);
+		if (mc.currentFrame == 26) SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_TSUCHINOKO_MARK, false);
+		if (mc.currentFrame == 85) SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_TSUCHINOKO_MARK, false);
+		if (mc.currentFrame == 134) SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_TSUCHINOKO_MARK, false);
+		if (mc.currentFrame == 196) SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_TSUCHINOKO_STARTLE, false);
 
 		if (mc.currentFrame == 303) {
 			StartTitleAnimation();

@@ -11,19 +11,19 @@ public class TopButtons : MonoBehaviour {
 
 	public void OnBackClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().BackScene(false);
 	}
 
 	public void OnPictureBookClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().ChangeScene("PictureBookScene", false, false);
 	}
 
 	public void OnMapClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().ChangeScene("MapScene", false, false);
 	}
 
@@ -33,31 +33,31 @@ public class TopButtons : MonoBehaviour {
 		if(TutorialController.GetInstance().IsRunning()) {
 			TutorialController.GetInstance().ResetArrow();
 		}
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().ChangeScene("ItemScene", false, false);
 	}
 
 	public void OnMenuClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().ChangeScene("MenuScene", false, false);
 	}
 
 	public void OnHowToClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().ChangeScene("HowToScene", false, false);
 	}
 
 	public void OnSettingClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		SceneController.GetInstance().ChangeScene("SettingScene", false, false);
 	}
 
 	public void OnOsusumeClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		Debug.Log("GameFeat.Show()");
 		// Opens the recommendation screen of the GameFeat SDK.
 		GFManager.Show();

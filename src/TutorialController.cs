@@ -176,14 +176,14 @@ public class TutorialController : MonoBehaviour
 		// 11-13 -> 10, 14 and up (STEP_FINISHED included) -> 13. For example, a save of 8 resumes
 		// at 6.
 		this.step = 0;
-		if (step >= 14) {
-			this.step = 13;
-		} else if (step >= 11) {
-			this.step = 10;
-		} else if (step >= 7) {
-			this.step = 6;
-		} else if (step >= 3) {
-			this.step = 2;
+		if (step >= TutorialMessageMasterData.STEP_MAP1) {
+			this.step = TutorialMessageMasterData.STEP_PICTURE_BOOK3;
+		} else if (step >= TutorialMessageMasterData.STEP_PICTURE_BOOK1) {
+			this.step = TutorialMessageMasterData.STEP_ITEM4;
+		} else if (step >= TutorialMessageMasterData.STEP_ITEM1) {
+			this.step = TutorialMessageMasterData.STEP_SHOP2;
+		} else if (step >= TutorialMessageMasterData.STEP_GAME3) {
+			this.step = TutorialMessageMasterData.STEP_GAME2;
 		}
 		
 		Debug.Log("InitStep(" + step + ") -> " + this.step);

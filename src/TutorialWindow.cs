@@ -44,7 +44,7 @@ public class TutorialWindow : MonoBehaviour {
 
 	public void OnClick()
 	{
-		SoundPlayer.GetInstance().PlaySe(0, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON, false);
 		// After the opening shows page 0, page is 1, so clicks advance until every message has
 		// been shown and the next click closes.
 		if(page < messages.Count) {
@@ -78,7 +78,7 @@ public class TutorialWindow : MonoBehaviour {
 
 		bg.GetComponent<UISprite>().spriteName = "dialog_l_01";
 		bg.Play();
-		SoundPlayer.GetInstance().PlaySe(14, false);
+		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_PAPER, false);
 		isPlayBg = true;
 	}
 

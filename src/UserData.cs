@@ -123,13 +123,12 @@ public class UserData
     }
 
     public static UserItemData GetTicketItem(){
-        // Type 1 is the ticket item, and type 4 below is omanjyu.
-        var data = ItemMaster.GetItemByType (1);
+        var data = ItemMaster.GetItemByType (ItemMasterData.TYPE_TICKET);
         return GetItem (data.id);
     }
 
     public static UserItemData GetOmanjyuItem(){
-        var data = ItemMaster.GetItemByType (4);
+        var data = ItemMaster.GetItemByType (ItemMasterData.TYPE_MANJYU);
         return GetItem (data.id);
     }
 
