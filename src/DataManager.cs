@@ -119,8 +119,8 @@ public class DataManager {
 
 		// Stored volumes are integers out of MAX_VOLUME; the division turns them into the 0 to 1
 		// range the player takes.
-		SoundPlayer.GetInstance().SetBgmVolume((float)userData.bgmVolume / (float)UserData.MAX_VOLUME);
-		SoundPlayer.GetInstance().SetSeVolume((float)userData.seVolume / (float)UserData.MAX_VOLUME);
+		SoundPlayer.GetInstance().SetBgmVolume((float)userData.bgmVolume / UserData.MAX_VOLUME);
+		SoundPlayer.GetInstance().SetSeVolume((float)userData.seVolume / UserData.MAX_VOLUME);
 	}
 }
 

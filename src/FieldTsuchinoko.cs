@@ -984,7 +984,7 @@ public class FieldTsuchinoko : MonoBehaviour
 	/// </summary>
 	public static float hop(float t, float b, float c, float d)
 	{
-		return  (float)(c * Mathf.Sin(t * Mathf.PI / d) + b);
+		return c * Mathf.Sin(t * Mathf.PI / d) + b;
 	}
 }
 

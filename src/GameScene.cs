@@ -547,7 +547,7 @@ public class GameScene : AdjustTimeScene
 	{
 		// The scale is taken from the current local scale, so starting the tween again would make
 		// it grow each time.
-		Vector2 scale = (Vector2)mapButton.transform.localScale * 1.2f;
+		Vector2 scale = mapButton.transform.localScale * 1.2f;
 		TweenScale.Begin(mapButton.gameObject, 0.6f, scale);
 		mapButton.GetComponent<TweenScale>().style = UITweener.Style.PingPong;
 		newsIcon.gameObject.SetActive(true);
@@ -768,8 +768,7 @@ public class GameScene : AdjustTimeScene
 	/// <returns>The random position.</returns>
 	private Vector2 GetRandomPosition()
 	{
-		Vector2 pos;
-		pos = new Vector2();
+		Vector2 pos = new Vector2();
 		
 		BoxCollider2D collider = field.GetComponent<BoxCollider2D>();
 	

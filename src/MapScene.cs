@@ -706,9 +706,8 @@ public class MapScene : AdjustTimeScene {
     {
         PrefectureMasterData currentPrefecture = PrefectureMaster.GetPrefecture(tinfo.currentId);
         List<TsuchinokoNewsMasterData> data = DataManager.tsuchinokoNewsMaster.data;
-        int news_count = data.Count;
         // Assumes a non-empty news master; Random.Range with int arguments excludes the maximum.
-        int news = Random.Range(0, news_count);
+        int news = Random.Range(0, data.Count);
         string region = RegionMaster.GetRegion(currentPrefecture.region).name;
         string prefecture = currentPrefecture.name;
         string originPrefecture = PrefectureMaster.GetPrefecture(tinfo.originId).name;

@@ -41,7 +41,7 @@ public class SettingMain : MonoBehaviour
 	{
 		UserData user = DataManager.userData;
 		user.bgmVolume = Mathf.Clamp(volume, 0, UserData.MAX_VOLUME);
-		SoundPlayer.GetInstance().SetBgmVolume((float)user.bgmVolume / (float)UserData.MAX_VOLUME);
+		SoundPlayer.GetInstance().SetBgmVolume((float)user.bgmVolume / UserData.MAX_VOLUME);
 		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON);
 		UpdateLabels();
 	}
@@ -51,7 +51,7 @@ public class SettingMain : MonoBehaviour
 	{
 		UserData user = DataManager.userData;
 		user.seVolume = Mathf.Clamp(volume, 0, UserData.MAX_VOLUME);
-		SoundPlayer.GetInstance().SetSeVolume((float)user.seVolume / (float)UserData.MAX_VOLUME);
+		SoundPlayer.GetInstance().SetSeVolume((float)user.seVolume / UserData.MAX_VOLUME);
 		SoundPlayer.GetInstance().PlaySe(SoundPlayer.SE_BUTTON);
 		UpdateLabels();
 	}

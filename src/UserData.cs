@@ -47,7 +47,7 @@ public class UserData
         //ゲーム開始地点
         this.changeSceneCount = 0;
         // Both ids begin at the configured start prefecture.
-        this.currentPrefectureId = (int)StringUtil.ToInt(ConstantsMaster.GetValue("START_PREFECTURE_ID"));
+        this.currentPrefectureId = StringUtil.ToInt(ConstantsMaster.GetValue("START_PREFECTURE_ID"));
         this.gpsPrefectureId = this.currentPrefectureId;
 
         //アイテムを初期化
