@@ -71,7 +71,7 @@ public class Dialog : MonoBehaviour {
 	/** 初期のスプライト名 */
 	private string startName;
 
-	/** コンテンツの親のTランスフォーム */
+	/** コンテンツの親のトランスフォーム */
 	private Transform contentsParent;
 
 	/** カスタムコンテンツ */
