@@ -99,9 +99,9 @@ public class SettingScene : AdjustTimeScene
 		Application.OpenURL(ConstantsMaster.GetValue("URL_ACT_ON_SPECIFIED_COMMERCIAL_TRANSACTIONS"));
 	}
 
-	private void GotoUserPolicyImpl(SettingUserPolicy.VIEW_TOP vewTop)
+	private void GotoUserPolicyImpl(SettingUserPolicy.VIEW_TOP viewTop)
 	{
-		userPolicy.SetVewTop(vewTop);
+		userPolicy.SetViewTop(viewTop);
 
 		main.gameObject.SetActive(false);
 		userPolicy.gameObject.SetActive(true);

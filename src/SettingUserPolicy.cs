@@ -24,7 +24,7 @@ public class SettingUserPolicy : MonoBehaviour
 
 	private List<UILabel> labels = new List<UILabel>();
 
-	private VIEW_TOP vewTop;
+	private VIEW_TOP viewTop;
 
 	private float y0;
 
@@ -76,21 +76,21 @@ public class SettingUserPolicy : MonoBehaviour
 		y0 = labels[0].transform.localPosition.y;
 		float y = y0;
 		for(int i = 0; i < labels.Count; i++) {
-			UILabel labe = labels[i];
+			UILabel label = labels[i];
 
-			Vector3 localPosition = labe.transform.localPosition;
+			Vector3 localPosition = label.transform.localPosition;
 			localPosition.y = y;
-			labe.transform.localPosition = localPosition;
+			label.transform.localPosition = localPosition;
 
 			// The gap is 10 after a title (even index) and 20 after a body, e.g. a 30-high title
 			// at y=0 puts its body at y=-40.
-			y -= (labe.height + (i % 2 == 0 ? 10 : 20));
+			y -= (label.height + (i % 2 == 0 ? 10 : 20));
 		}
 	}
 
-	public void SetVewTop(VIEW_TOP vewTop)
+	public void SetViewTop(VIEW_TOP viewTop)
 	{
-		this.vewTop = vewTop;
+		this.viewTop = viewTop;
 	}
 
 	/// <summary>
@@ -101,16 +101,16 @@ public class SettingUserPolicy : MonoBehaviour
 	{
 		float y = labels[0].transform.localPosition.y;
 
-		if(vewTop == VIEW_TOP.PRIVACY_POLICY) {
+		if(viewTop == VIEW_TOP.PRIVACY_POLICY) {
 			y = labels[2].transform.localPosition.y;
 		}
-		if(vewTop == VIEW_TOP.ACT_ON_SETTLEMENT) {
+		if(viewTop == VIEW_TOP.ACT_ON_SETTLEMENT) {
 			y = labels[4].transform.localPosition.y;
 		}
-		if (vewTop == VIEW_TOP.LICENSE) {
+		if (viewTop == VIEW_TOP.LICENSE) {
 			y = labels [6].transform.localPosition.y;
 		} 
-		if(vewTop == VIEW_TOP.ACT_ON_SPECIFIED_COMMERCIAL_TRANSACTIONS) {
+		if(viewTop == VIEW_TOP.ACT_ON_SPECIFIED_COMMERCIAL_TRANSACTIONS) {
 			y = labels[8].transform.localPosition.y;
 		}
 
